@@ -1,0 +1,231 @@
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+/// <summary>
+/// Team deathmatch. Spawn and points.
+/// </summary>
+public class TeamDeathMatch : Photon.MonoBehaviour
+{
+	public RoundSystem roundScript;
+
+	public ObscuredInt blueTeamScore,
+					   redTeamScore,
+					   maxTeamScore;
+	int scoreKills, deathAds;
+
+	bool isActive;
+
+	/// <summary>
+	/// Start game mode. Active score board and spawn player on map.
+	/// </summary>
+	public void StartGame()
+	{
+		isActive = true;
+
+		//Score board
+		UIMenu.instance.SetActiveScore(true);
+		UIMenu.instance.SetActiveDisplay(false);
+
+		//Get player team and spawn player
+		UISelectTeam.Begin(SelectTeam);
+	}
+    /// <summary>
+    /// Select player team
+    /// </summary>
+    /// <param name="t"></param>
+	void SelectTeam(PlayerController.TeamList t)
+	{
+		roundScript.playerTeam = t;
+		PhotonCustomValue.SetTeam(PhotonNetwork.player, t);
+
+		if (roundScript.player)
+		{
+			PlayerController.instance.SetActive(true);
+		}
+		else
+		{
+			Transform point = roundScript.SelectSpawn(t);
+			roundScript.player = PhotonNetwork.Instantiate("Player/Player", point.position, point.rotation, 0);
+		}
+
+		PlayerController.instance.StartTeamDeathMatch(t);
+
+        roundScript.mapCamera.SetActive(false);
+        UIMenu.instance.SetActiveDisplay(true);
+
+		//Update data about player
+		UpdateScore(PhotonNetwork.player);
+	}
+    /// <summary>
+    /// Add player team score
+    /// </summary>
+    /// <param name="t"></param>
+    void AddScore(PlayerController.TeamList team)
+    {
+    	if (team == PlayerController.TeamList.BlueTeam)
+    		blueTeamScore++;
+    	else
+    	if (team == PlayerController.TeamList.RedTeam)
+    		redTeamScore++;
+
+    	UpdateScore();
+    }
+    /// <summary>
+    /// Update data player score
+    /// </summary>
+    void UpdateScore()
+    {
+    	photonView.RPC("PhotonUpdateScore", PhotonTargets.All, (int)blueTeamScore, (int)redTeamScore);
+    }
+    /// <summary>
+    /// Update data player score
+    /// </summary>
+    /// <param name="p"></param>
+    void UpdateScore(PhotonPlayer p)
+    {
+    	photonView.RPC("PhotonUpdateScore", p, (int)blueTeamScore, (int)redTeamScore);
+    }
+    /// <summary>
+    /// Update score counter
+    /// </summary>
+    /// <param name="blue"></param>
+    /// <param name="red"></param>
+    [RPC]
+    void PhotonUpdateScore(int blue, int red)
+    {
+    	blueTeamScore = blue;
+    	redTeamScore = red;
+
+    	UIMenu.instance.SetPlayersScore((int)blueTeamScore, (int)redTeamScore, (int)maxTeamScore);
+
+        //If game over
+    	if (PhotonNetwork.isMasterClient)
+    	{
+    		if ((int)blueTeamScore >= (int)maxTeamScore)
+    			photonView.RPC("PhotonFinishTeamDeathmatch", PhotonTargets.All, (int)PlayerController.TeamList.BlueTeam);
+    		else 
+    		if ((int)redTeamScore >= (int)maxTeamScore)
+    			photonView.RPC("PhotonFinishTeamDeathmatch", PhotonTargets.All, (int)PlayerController.TeamList.RedTeam);
+    	}
+    }
+    /// <summary>
+    /// Finish team deathmatch. 
+    /// </summary>
+    /// <param name="winner"></param>
+    [RPC]
+    void PhotonFinishTeamDeathmatch(int winner)
+    {
+    	PlayerController.TeamList win = (PlayerController.TeamList)winner;
+    	//Cash for win or lose
+    	int money = 0;
+
+    	if (win == PlayerController.instance.team) 
+    	{
+    		money = GameData.GetInt("TDMWinMoney") + PhotonCustomValue.GetKills(PhotonNetwork.player);
+    	}
+    	else
+    	{
+    		money = GameData.GetInt("TDMLoseMoney") + PhotonCustomValue.GetKills(PhotonNetwork.player);
+    	}
+        //HUD text sprite
+        UIMenu.instance.AddHUDText("+" + money);
+    	//Cash
+    	PlayerPrefsSystem.SetMoney1(money);
+
+    	EventSystem.Dispatch("ActivePlayer", false);
+        //Winners text show
+    	if (win == PlayerController.TeamList.BlueTeam)
+    		roundScript.OnSendUIMainStatus("@", "Blue Win", true);
+    	else
+    	if (win == PlayerController.TeamList.RedTeam)
+    		roundScript.OnSendUIMainStatus("@", "Red Win", true);
+    	
+    	//Stop the network message queue
+        qTimer.In(2f, () => {
+            PhotonNetwork.isMessageQueueRunning = false;
+        });
+        
+        PhotonCustomValue.PlayerDataClear(PhotonNetwork.player);
+        //Load next level
+        qTimer.In(4f, () => {
+            roundScript.LoadLevel(SceneList.GetNextScene(roundScript.gameMode));
+        });
+    }
+    /// <summary>
+    /// Check player connect. All data resend.
+    /// </summary>
+    /// <param name="playerConnect"></param>
+    void OnPhotonPlayerConnected(PhotonPlayer playerConnect)
+    {
+    	if (isActive)
+    	{
+    		UpdateScore(playerConnect);
+    	}
+    }
+    /// <summary>
+    /// Dead player
+    /// </summary>
+    /// <param name="pos"></param>
+    /// <param name="ID"></param>
+    public void DeadPlayer(Vector3 pos, int ID)
+    {
+        //Killed by another player
+    	if (ID != -1)
+    	{
+    		PhotonPlayer playerID = PhotonPlayer.Find(ID);
+
+    		PlayerPrefsSystem.SetDeaths1();
+    		
+            AddScore(PhotonCustomValue.GetTeam(playerID));
+
+    		roundScript.OnSendUIStatus(playerID.name + " @ " + PhotonNetwork.playerName, false, "kill");
+    		SetKills(playerID);
+    	}
+    	else
+    		roundScript.OnSendUIStatus(PhotonNetwork.playerName + " @", false, Localization.Get("dead"));
+
+        deathAds++;
+        if (deathAds >= 4)
+        {
+            deathAds = 0;
+            qTimer.In(Random.value * 2f, () => {
+                AdSystem.OnGoogleShowInterstital();
+            });
+        }
+
+    	scoreKills = 0;
+    	PhotonCustomValue.SetDeaths1(PhotonNetwork.player);
+    	//Don't show HUD (ammo and height)
+        UIMenu.instance.SetActiveHeightAndAmmo(false);
+    	PlayerController.instance.SetActive(false);
+        //Spectate camera view
+        SpectateCamera.SetActive(true, pos);
+        //Respawn player
+        qTimer.In(3f, () => {
+            PlayerController.instance.SetActive(true);
+            SpectateCamera.SetActive(false, Vector3.zero);
+            PlayerController.instance.StartTeamDeathMatch();
+            Transform point = roundScript.SelectSpawn(roundScript.playerTeam);
+            PlayerController.instance.SetPosition(point.position);
+        });
+    }
+    /// <summary>
+    /// Set kills for killer player
+    /// </summary>
+    /// <param name="p"></param>
+    void SetKills(PhotonPlayer p)
+    {
+    	photonView.RPC("PhotonSetKills", p);
+    }
+    /// <summary>
+    /// Kills counter +1
+    /// </summary>
+    [RPC]
+    void PhotonSetKills()
+    {
+    	PhotonCustomValue.SetKills1(PhotonNetwork.player);
+    	GooglePlayServices.SetKills();
+    	PlayerPrefsSystem.SetKills1();
+        scoreKills++;
+        UIMenu.instance.AddHUDText(scoreKills.ToString());
+    }
+}

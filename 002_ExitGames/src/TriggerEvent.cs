@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class TriggerEvent : MonoBehaviour
+{
+	public UnityEvent triggerEvent;
+
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.gameObject.layer == 30)
+			triggerEvent.Invoke();
+	}
+}
