@@ -4,6 +4,7 @@ public class AdSystem : MonoBehaviour {
 	void Start()
 	{
 		DontDestroyOnLoad(this.gameObject);
+		OnGoogleInit();
 	}
 	void OnEnable()
 	{

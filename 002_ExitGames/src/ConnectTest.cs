@@ -12,6 +12,12 @@ public class ConnectTest : MonoBehaviour {
 		PhotonNetwork.ConnectUsingSettings(version);
 		PhotonNetwork.playerName = "Player" + Random.Range(1,9999);
 		ObscuredPrefs.SetNewCryptoKey(GameData.GetString("CheatID"));
+		WeaponsGame.Init(true);
+		if(!PlayerPrefsSystem.GetFirstStart())
+		{
+			WeaponsGame.NewGameWeapons();
+			PlayerPrefsSystem.SetFirstStart(true);
+		}
 	}
 
 	void OnJoinedRoom() {

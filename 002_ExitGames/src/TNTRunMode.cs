@@ -124,7 +124,7 @@ public class TNTRunMode : Photon.MonoBehaviour {
 			int ya = (int)ja[i].Number;
 			if(ya != 0)
 			{
-				blocks[i].position += Vector3.down * ya;
+				blocks[i].position += Vector3.up * ya;
 			}
 		}
 	}

@@ -1,0 +1,10 @@
+namespace ExitGames.Client.GUI
+{
+    public enum GizmoType
+    {
+        Cube,
+        Sphere,
+        WireCube,
+        WireSphere
+    }
+}
