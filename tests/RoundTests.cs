@@ -84,9 +84,7 @@ public class RoundTests : Play
 		TNTRunMode run = RoundSystem.instance.GetComponent<TNTRunMode>();
 		Assert.Equal(TNTRunMode.StatusGame.WaitPlayer, run.status);
 		Assert.True(Shows("Waiting for other players..."));
-		PhotonPlayer second = PhotonServer.Join("Second");
-		PhotonCustomValue.SetTeam(second, PlayerController.TeamList.RedTeam);
-		Engine.Run(8f);
+		PhotonPlayer second = Second();
 		Assert.Equal(TNTRunMode.StatusGame.Playing, run.status);
 		Assert.True(Shows("Game started"));
 		Engine.Run(1.5f);
@@ -97,6 +95,26 @@ public class RoundTests : Play
 		Assert.Equal(TNTRunMode.StatusGame.Ending, run.status);
 		Assert.Equal(2, PlayerPrefsSystem.GetMoney());
 		Assert.True(Shows("+2") && Shows(PhotonNetwork.playerName + " Won"));
+	}
+
+	/// <summary>A second player joins the waiting round, which then starts.</summary>
+	PhotonPlayer Second()
+	{
+		PhotonPlayer second = PhotonServer.Join("Second");
+		PhotonCustomValue.SetTeam(second, PlayerController.TeamList.RedTeam);
+		Engine.Run(8f);
+		return second;
+	}
+
+	[Fact]
+	public void Job17_TNTRun_WhenTheOtherPlayerLeavesTheOneLeftWins()
+	{
+		Boot(GameMode.GameList.TNTRun);
+		Room();
+		PhotonServer.Leave(Second());
+		Engine.Frame();
+		Assert.Equal(1, PlayerPrefsSystem.GetMoney());
+		Assert.True(Shows("+1") && Shows(PhotonNetwork.playerName + " Won"));
 	}
 
 	[Fact]

@@ -72,15 +72,23 @@ public class RoundSystem : Photon.MonoBehaviour
 	/// </summary>
 	public void OnSendUIStatus(string text, bool local, string word)
 	{
-		text = text.Replace("@", word);
+		SendStatus("PhotonSendUIStatus", text.Replace("@", word), local);
+	}
 
+	public void OnSendUIMainStatus(string text, string word, bool local)
+	{
+		SendStatus("PhotonSendUIMainStatus", text.Replace("@", word), local);
+	}
+
+	void SendStatus(string method, string text, bool local)
+	{
 		if (local)
 		{
-			PhotonSendUIStatus(text);
+			photonView.RPC(method, PhotonNetwork.player, text);
 		}
 		else
 		{
-			photonView.RPC("PhotonSendUIStatus", PhotonTargets.All, text);
+			photonView.RPC(method, PhotonTargets.All, text);
 		}
 	}
 
@@ -88,20 +96,6 @@ public class RoundSystem : Photon.MonoBehaviour
 	void PhotonSendUIStatus(string text)
 	{
 		UIMenu.instance.SetStatus(text);
-	}
-
-	public void OnSendUIMainStatus(string text, string word, bool local)
-	{
-		text = text.Replace("@", word);
-
-		if (local)
-		{
-			PhotonSendUIMainStatus(text);
-		}
-		else
-		{
-			photonView.RPC("PhotonSendUIMainStatus", PhotonTargets.All, text);
-		}
 	}
 
 	[RPC]

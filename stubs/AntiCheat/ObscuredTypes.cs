@@ -33,7 +33,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt o) { return o.Value; }
 		public static ObscuredInt operator ++(ObscuredInt o) { return o.Value + 1; }
-		public static ObscuredInt operator --(ObscuredInt o) { return o.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 	}
 

@@ -61,7 +61,6 @@ public class PhotonPlayer
 	}
 
 	public static PhotonPlayer Find(int id) { return PhotonNetwork.playerList.FirstOrDefault(p => p.ID == id); }
-	public override string ToString() { return name; }
 }
 
 public class PhotonMessageInfo

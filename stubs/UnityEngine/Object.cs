@@ -25,7 +25,6 @@ namespace UnityEngine
 		internal static bool Alive(Object o) { return !(o is null) && !o.destroyed; }
 		public override bool Equals(object o) { return o is Object u && this == u; }
 		public override int GetHashCode() { return id; }
-		public override string ToString() { return name; }
 
 		public static Object Instantiate(Object original)
 		{
@@ -52,8 +51,6 @@ namespace UnityEngine
 		internal Func<GameObject> builder;
 		public int layer;
 		public string tag = "Untagged";
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -123,7 +120,6 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 

@@ -113,7 +113,7 @@ namespace UnityEngine
 			transform.position = start + motion + (isGrounded ? Vector3.up * (landing - bottom - motion.y) : Vector3.zero);
 			velocity = (transform.position - start) / Time.deltaTime;
 
-			HashSet<Collider> now = new HashSet<Collider>(All().Where(c => c.isTrigger && c.gameObject.activeInHierarchy && Overlap(Box(), c.Box())));
+			HashSet<Collider> now = new HashSet<Collider>(All().Where(c => c.isTrigger && Overlap(Box(), c.Box())));
 			foreach (Collider t in now.Where(t => !inside.Contains(t)).ToArray())
 			{
 				t.gameObject.SendMessage("OnTriggerEnter", this, SendMessageOptions.DontRequireReceiver);
