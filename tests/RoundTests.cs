@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,17 @@ public class RoundTests : Play
 		Assert.Equal(1, PlayerPrefsSystem.GetDeaths());
 		Engine.Run(3f);
 		Assert.True(p.gameObject.activeSelf && Shows("Health 100"));
+	}
+
+	[Fact]
+	public void Job16_TeamDeathMatch_AKillByTheLocalPlayerCountsInItsStatsAndAchievement()
+	{
+		Spawn();
+		PhotonPlayer victim = PhotonServer.Join("Victim");
+		PhotonServer.Rpc(victim, RoundSystem.instance.photonView, "PhotonSetKills");
+		Engine.Frame();
+		Assert.Equal((1, 1, 1), (PhotonCustomValue.GetKills(PhotonNetwork.player), PlayerPrefsSystem.GetKills(), PlayGameServices.steps["achievement_kills"]));
+		Assert.Contains("1", Engine.ScreenText.Split('\n'));
 	}
 
 	[Theory]

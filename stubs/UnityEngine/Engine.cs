@@ -38,7 +38,7 @@ namespace UnityEngine
 		/// <summary>Exceptions that scripts threw; Unity logs them and goes on, and so does this loop.</summary>
 		public static List<Exception> errors = new List<Exception>();
 		/// <summary>What OnGUI drew in the last frame.</summary>
-		public static List<(Rect rect, string text)> screen = new List<(Rect, string)>();
+		internal static List<(Rect rect, string text)> screen = new List<(Rect, string)>();
 		/// <summary>What the Gizmos calls drew.</summary>
 		public static List<(string shape, Vector3 center, Vector3 size, Color color)> gizmos = new List<(string, Vector3, Vector3, Color)>();
 		public static List<Touch> touches = new List<Touch>();
