@@ -7,20 +7,26 @@ public class WeaponTests : Play
 {
 	qWeaponShooter Gun(PlayerController p) { return p.playerWeapons.weapons.Find(w => w.model.activeSelf).script; }
 
+	/// <summary>A spawned blue player's gun, with a remote player of the team six steps ahead and its hit zones tagged.</summary>
+	qWeaponShooter FacingRemote(PlayerController.TeamList team)
+	{
+		PlayerController p = Spawn();
+		Scenes.Remote("Remote", team, p.playerTransform.position + Vector3.forward * 6f);
+		Engine.Run(1f);
+		return Gun(p);
+	}
+
 	[Fact]
 	public void Job07_Shooting_AShotCostsAmmoSpreadsAndHitsAnEnemyAhead()
 	{
-		PlayerController p = Spawn();
-		Scenes.Remote("Enemy", PlayerController.TeamList.RedTeam, p.playerTransform.position + Vector3.forward * 6f);
-		Engine.Run(1f);
-		qWeaponShooter gun = Gun(p);
+		qWeaponShooter gun = FacingRemote(PlayerController.TeamList.RedTeam);
 		int ammo = gun.data.ammo;
 		Engine.Press(KeyCode.Mouse0);
 		Engine.Run(0.06f);
 		Engine.Release(KeyCode.Mouse0);
 		Engine.Frame();
 		Assert.Equal(ammo - 1, (int)gun.data.ammo);
-		Assert.Contains(PhotonServer.sent, s => s.method == "PhotonDamage" && s.target == "Enemy");
+		Assert.Contains(PhotonServer.sent, s => s.method == "PhotonDamage" && s.target == "Remote");
 		Assert.True(Shows("Ammo " + (ammo - 1) + " / 60") && Shows("X 0.0"));
 		Engine.Run(2f);
 		Assert.True(Shows("+ 0.000"));
@@ -29,10 +35,7 @@ public class WeaponTests : Play
 	[Fact]
 	public void Job07_Shooting_KeepsToTheFireRateAndSparesTeammates()
 	{
-		PlayerController p = Spawn();
-		Scenes.Remote("Friend", PlayerController.TeamList.BlueTeam, p.playerTransform.position + Vector3.forward * 6f);
-		Engine.Run(1f);
-		qWeaponShooter gun = Gun(p);
+		qWeaponShooter gun = FacingRemote(PlayerController.TeamList.BlueTeam);
 		gun.data.ammo = 1000;
 		gun.data.rate = 0.2f;
 		Engine.Press(KeyCode.Mouse0);
