@@ -67,13 +67,11 @@ public class PhotonMessageInfo
 {
 	public PhotonPlayer sender;
 	public double timestamp;
-	public PhotonView photonView;
 
-	internal PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
+	internal PhotonMessageInfo(PhotonPlayer sender)
 	{
 		this.sender = sender;
 		timestamp = PhotonNetwork.time;
-		photonView = view;
 	}
 }
 
@@ -95,7 +93,6 @@ public class PhotonStream
 
 public class PhotonView : Component
 {
-	public int viewID;
 	internal PhotonPlayer ownedBy;
 
 	/// <summary>Views in a scene belong to the master client.</summary>
@@ -125,7 +122,7 @@ public class PhotonView : Component
 					if (f.Name != method || !f.IsDefined(typeof(RPC))) continue;
 					ParameterInfo[] p = f.GetParameters();
 					object[] call = p.Length == args.Length + 1 && p[p.Length - 1].ParameterType == typeof(PhotonMessageInfo)
-						? args.Append(new PhotonMessageInfo(sender, this)).ToArray() : args;
+						? args.Append(new PhotonMessageInfo(sender)).ToArray() : args;
 					Engine.Call(() => f.Invoke(m, call));
 				}
 	}
@@ -135,7 +132,7 @@ public static class PhotonNetwork
 {
 	internal static Dictionary<string, List<PhotonPlayer>> rooms = new Dictionary<string, List<PhotonPlayer>>();
 	internal static string room;
-	internal static int lastID, lastView;
+	internal static int lastID;
 
 	public static bool connected { get; private set; }
 	public static bool automaticallySyncScene;
@@ -189,11 +186,7 @@ public static class PhotonNetwork
 		return Engine.Instantiate((GameObject)Resources.Load(prefabName), position, rotation, root =>
 		{
 			foreach (GameObject g in root.Tree())
-				foreach (PhotonView v in g.components.OfType<PhotonView>())
-				{
-					v.ownedBy = owner;
-					v.viewID = ++lastView;
-				}
+				foreach (PhotonView v in g.components.OfType<PhotonView>()) v.ownedBy = owner;
 		});
 	}
 
@@ -257,7 +250,7 @@ public static class PhotonServer
 	public static PhotonStream Stream(PhotonView view, PhotonStream stream)
 	{
 		foreach (UnityEngine.MonoBehaviour m in view.gameObject.components.OfType<UnityEngine.MonoBehaviour>().ToArray())
-			Engine.Send(m, "OnPhotonSerializeView", stream, new PhotonMessageInfo(view.owner, view));
+			Engine.Send(m, "OnPhotonSerializeView", stream, new PhotonMessageInfo(view.owner));
 		return stream;
 	}
 }
