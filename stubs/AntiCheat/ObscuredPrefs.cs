@@ -42,15 +42,13 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	public static class ObscuredPrefs
 	{
 		public static void SetNewCryptoKey(string newKey) { Encoding.cryptoKey = newKey; }
-		static void Set(string key, char type, string value) { Encoding.Set(key, type, value); }
-		static string Get(string key, char type) { return Encoding.Get(key, type); }
 
-		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
-		public static int GetInt(string key, int defaultValue = 0) { return int.TryParse(Get(key, 'i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue; }
-		public static void SetString(string key, string value) { Set(key, 's', value); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
-		public static void SetBool(string key, bool value) { Set(key, 'b', value ? "1" : "0"); }
-		public static bool GetBool(string key, bool defaultValue = false) { string v = Get(key, 'b'); return v == null ? defaultValue : v == "1"; }
+		public static void SetInt(string key, int value) { Encoding.Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
+		public static int GetInt(string key, int defaultValue = 0) { return int.TryParse(Encoding.Get(key, 'i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue; }
+		public static void SetString(string key, string value) { Encoding.Set(key, 's', value); }
+		public static string GetString(string key, string defaultValue = "") { return Encoding.Get(key, 's') ?? defaultValue; }
+		public static void SetBool(string key, bool value) { Encoding.Set(key, 'b', value ? "1" : "0"); }
+		public static bool GetBool(string key, bool defaultValue = false) { string v = Encoding.Get(key, 'b'); return v == null ? defaultValue : v == "1"; }
 		public static bool HasKey(string key) { return PlayerPrefs.HasKey(key); }
 		public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(key); }
 	}

@@ -53,7 +53,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
 		public static implicit operator float(ObscuredFloat o) { return o.Value; }
-		public override string ToString() { return Value.ToString(); }
 		public string ToString(string format) { return Value.ToString(format); }
 	}
 
