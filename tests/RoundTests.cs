@@ -155,17 +155,27 @@ public class RoundTests : Play
 	{
 		PlayerController p = Spawn();
 		PlayerController enemy = Scenes.Remote("Enemy", PlayerController.TeamList.RedTeam, new Vector3(0f, 1f, 10f));
-		SpectateCamera.SetActive(true, new Vector3(0f, 1f, 0f));
-		Engine.Run(0.2f);
-		SpectateCamera cam = (SpectateCamera)typeof(SpectateCamera).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		Assert.Equal(new Vector3(0f, 1f, -15f), cam.transform.position);
-		Engine.Press(KeyCode.Mouse0);
-		Engine.Run(0.1f);
-		Assert.Same(enemy.transform, cam.target);
-		BoxCollider wall = Make<BoxCollider>("Wall");
-		wall.transform.position = new Vector3(0f, 1f, 5f);
-		wall.size = new Vector3(10f, 10f, 0.2f);
-		Engine.Run(0.1f);
-		Assert.Equal(4.65f, Vector3.Distance(cam.transform.position, enemy.transform.position), 2);
+		for (int death = 1; death <= 2; death++)
+		{
+			Engine.Run(3.5f);
+			PhotonServer.Rpc(enemy.photonView.owner, p.photonView, "PhotonDamage", 100, 0);
+			Engine.Run(0.2f);
+			SpectateCamera cam = (SpectateCamera)typeof(SpectateCamera).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.Equal(new Vector3(-2f, 1f, -15f), cam.transform.position);
+			Engine.Press(KeyCode.Mouse0);
+			Engine.Run(0.1f);
+			Engine.Release(KeyCode.Mouse0);
+			Assert.Same(enemy.transform, cam.target);
+			if (death == 1)
+			{
+				BoxCollider wall = Make<BoxCollider>("Wall");
+				wall.transform.position = new Vector3(0f, 1f, 5f);
+				wall.size = new Vector3(10f, 10f, 0.2f);
+				Engine.Run(0.1f);
+				Assert.Equal(4.65f, Vector3.Distance(cam.transform.position, enemy.transform.position), 2);
+				Object.Destroy(wall.gameObject);
+			}
+			Engine.Run(3f);
+		}
 	}
 }

@@ -56,6 +56,8 @@ public class WeaponTests : Play
 		Engine.Run(0.1f);
 		Engine.Release(KeyCode.R);
 		Assert.True(Shows("%"));
+		AudioSource source = p.GetComponent<WeaponSounds>().source;
+		Assert.Equal("Reload", source.played.Last().name);
 		Engine.Run(gun.data.reload + 0.3f);
 		Assert.Equal((5, 0), ((int)gun.data.ammo, (int)gun.maxAmmo));
 		Assert.True(Shows("Ammo 5 / 0"));
@@ -65,6 +67,7 @@ public class WeaponTests : Play
 		Engine.Release(KeyCode.Mouse0);
 		Assert.False(Shows("%"));
 		Assert.Equal(0, (int)gun.data.ammo);
+		Assert.Equal("EmptyAmmo", source.played.Last().name);
 	}
 
 	[Fact]

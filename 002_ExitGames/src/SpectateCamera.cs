@@ -42,13 +42,12 @@ public class SpectateCamera : MonoBehaviour
 		Vector3 angles = mTransform.eulerAngles;
 		x = angles.y;
 		y = angles.x;
-
-		// The Fire press advances to the next tagged player.
-		qInput.AddEventListener("Fire", qInput.PressList.PressDown, UpdatePlayers);
 	}
 
 	void OnEnable()
 	{
+		// The Fire press advances to the next tagged player.
+		qInput.AddEventListener("Fire", qInput.PressList.PressDown, UpdatePlayers);
 		activeOrbit = true;
 		selectPlayer = 0;
 	}

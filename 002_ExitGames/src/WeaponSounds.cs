@@ -54,6 +54,8 @@ public class WeaponSounds : Photon.MonoBehaviour
 		switch(s)
 		{
 			case SelectSoundList.Fire:
+			case SelectSoundList.Reload:
+			case SelectSoundList.EmptyAmmo:
 				photonView.RPC("PhotonPlay", PhotonTargets.All, pitch, (int)s);
 				break;
 		}
