@@ -49,6 +49,8 @@ public class RoundTests : Play
 		Assert.True(Shows("Blue Win") && Shows("+" + money));
 		Assert.Equal(money, PlayerPrefsSystem.GetMoney());
 		Assert.Equal(PlayerController.TeamList.NoTeam, PhotonCustomValue.GetTeam(PhotonNetwork.player));
+		PhotonServer.Rpc(PhotonNetwork.player, RoundSystem.instance.photonView, "PhotonUpdateScore", 11, 3);
+		Assert.Equal(money, PlayerPrefsSystem.GetMoney());
 		Engine.Run(4.5f);
 		Assert.Equal("TDMForest", Application.loadedLevelName);
 		Assert.True(PhotonNetwork.isMessageQueueRunning);

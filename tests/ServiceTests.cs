@@ -43,6 +43,17 @@ public class ServiceTests : Play
 		qSoundManager.AddSoundList("Win", new AudioClip("Other", 1f));
 		qSoundManager.Play("Win", holder);
 		Assert.Equal("Win", holder.GetChild(0).GetComponent<AudioSource>().clip.name);
+		UnityEngine.Object.Destroy(holder.gameObject);
+		Engine.Frame();
+		Transform other = new GameObject("Other").transform;
+		qSoundManager.Play("Win", 1f, 0.8f, false, 1f, Vector3.zero, other);
+		AudioSource faded = other.GetChild(0).GetComponent<AudioSource>();
+		Engine.Run(0.5f);
+		Assert.InRange(faded.volume, 0.3f, 0.5f);
+		Engine.Run(0.6f);
+		Assert.Equal(0.8f, faded.volume);
+		qSoundManager.Stop("Win");
+		Assert.False(faded.gameObject.activeSelf);
 		qSoundManager.SetGlobalVolume(0.4f);
 		Assert.Equal(0.4f, qSoundManager.GetGlobalVolume());
 	}

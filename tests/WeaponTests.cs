@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -89,7 +90,14 @@ public class WeaponTests : Play
 	[Fact]
 	public void Job09_Generator_MakesWeaponsWithinTheDataRanges()
 	{
-		Boot();
+		// A locale with a decimal comma still reads the dotted numbers of the data files.
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try { Boot(); }
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(new Vector2(0.25f, 0.45f), (Vector2)WeaponGenerator.GetWeaponGeneratorData(WeaponData.WView.Pistol).rate);
 		for (int i = 0; i < 30; i++)
 		{
 			WeaponData.WData w = WeaponGenerator.RandomWeaponGenerator();
@@ -120,6 +128,8 @@ public class WeaponTests : Play
 		Assert.Equal(zip, WeaponData.ToZip(WeaponData.ZipToWData(zip)));
 		w.elements[0].name = "Laser";
 		Assert.Contains("&-1;", WeaponData.ToZip(w));
+		w.elements.Clear();
+		Assert.Empty(WeaponData.ZipToWData(WeaponData.ToZip(w)).elements);
 	}
 
 	[Fact]
@@ -135,6 +145,8 @@ public class WeaponTests : Play
 		Assert.Equal("WeaponSkin", body.faces[0].material.name);
 		models.SetWeapon(new List<WeaponData.WDataElement>());
 		Assert.False(body.gameObject.activeSelf);
+		Engine.Frame();
+		Assert.Equal(0, models.transform.childCount);
 	}
 
 	[Fact]

@@ -12,7 +12,7 @@ public class TeamDeathMatch : Photon.MonoBehaviour
 					   maxTeamScore;
 	int scoreKills, deathAds;
 
-	bool isActive;
+	bool isActive, isFinish;
 
 	/// <summary>
 	/// Start game mode. Active score board and spawn player on map.
@@ -98,7 +98,7 @@ public class TeamDeathMatch : Photon.MonoBehaviour
     	UIMenu.instance.SetPlayersScore((int)blueTeamScore, (int)redTeamScore, (int)maxTeamScore);
 
         //If game over
-    	if (PhotonNetwork.isMasterClient)
+    	if (PhotonNetwork.isMasterClient && !isFinish)
     	{
     		if ((int)blueTeamScore >= (int)maxTeamScore)
     			photonView.RPC("PhotonFinishTeamDeathmatch", PhotonTargets.All, (int)PlayerController.TeamList.BlueTeam);
@@ -115,6 +115,7 @@ public class TeamDeathMatch : Photon.MonoBehaviour
     void PhotonFinishTeamDeathmatch(int winner)
     {
     	PlayerController.TeamList win = (PlayerController.TeamList)winner;
+    	isFinish = true;
     	//Cash for win or lose
     	int money = 0;
 

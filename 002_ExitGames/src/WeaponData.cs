@@ -212,7 +212,7 @@ public class WeaponData : MonoBehaviour
 		w.startAmmo = w.ammo;
 		w.sound = int.Parse(info[8]);
 		
-		string[] elements = main[1].Split(':');
+		string[] elements = main[1].Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
 		
 		for (int i = 0; i < elements.Length; i++)
 		{

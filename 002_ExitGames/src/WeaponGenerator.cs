@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using Boomlagoon.JSON;
 
 public class WeaponGenerator : MonoBehaviour
@@ -30,9 +31,8 @@ public class WeaponGenerator : MonoBehaviour
 		
 		WeaponData.WData w = new WeaponData.WData();
 
-		// Range with floats includes both ends, so a 4..5 length can give 4 or 5 letters after the
-		// cast.
-		w.name = NameGenerator((int)Random.Range(dataGenerator.nameLength.x, dataGenerator.nameLength.y));
+		// Range with ints excludes the max, so a 4..5 length gives 4 or 5 letters.
+		w.name = NameGenerator(Random.Range((int)dataGenerator.nameLength.x, (int)dataGenerator.nameLength.y + 1));
 		w.weapon = weapon;
 		w.damage = (int)Random.Range(dataGenerator.damage.x, dataGenerator.damage.y);
 		w.accuracy = (int)Random.Range(dataGenerator.accuracy.x, dataGenerator.accuracy.y);
@@ -64,12 +64,12 @@ public class WeaponGenerator : MonoBehaviour
 				e.name = dataGenerator.elements[i].name;
 				e.model = Random.Range(0, dataGenerator.elements[i].models);
 				
-				// The first element picks its own colour and a shared colour for later elements.
+				// The first element's colour is shared by later elements that do not pick their own.
 				// If it is skipped, the shared colour stays 0.
 				if (i == 0)
 				{
 					e.color = Random.Range(0, colors);
-					colorZero = Random.Range(0, colors);
+					colorZero = e.color;
 				}
 				else if (dataGenerator.elements[i].rateColor >= Random.value * 100)
 				{
@@ -297,8 +297,8 @@ public class WeaponGenerator : MonoBehaviour
 	private static Vector2 StringToVector2(string w)
 	{
 		string[] s = w.Substring(1, w.Length - 2).Split(','); 
-		float x = float.Parse(s[0]);
-		float y = float.Parse(s[1]);
+		float x = float.Parse(s[0], CultureInfo.InvariantCulture);
+		float y = float.Parse(s[1], CultureInfo.InvariantCulture);
 		Vector2 v = new Vector2(x, y);
 		return v;
 	}
@@ -314,7 +314,7 @@ public class WeaponGenerator : MonoBehaviour
 		for (int i = 0; i < q.Length - 1; i++)
 		{
 			string[] s = q[i].Split('&');
-			v[i] = new Vector3(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]));
+			v[i] = new Vector3(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture));
 		}
 		return v;
 	}

@@ -42,13 +42,15 @@ public class WeaponModelsSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Disabling also forgets the tracked models, so the next SetWeapon starts from an empty list.
+	/// Disabling also forgets the tracked models, so the next SetWeapon starts from an empty list;
+	/// parts built in generator mode are destroyed then.
 	/// </summary>
 	public void ActiveModels(bool f)
 	{
 		for (int i = 0; i < activeModels.Count; i++)
 		{
 			activeModels[i].SetActive(f);
+			if (!f && generator) Destroy(activeModels[i]);
 		}
 
 		if (!f)
@@ -91,7 +93,7 @@ public class WeaponModelsSystem : MonoBehaviour
 				if (i == 0)
 				{
 					q.color = Random.Range(0, colors.Length);
-					selectColor = Random.Range(0, colors.Length);
+					selectColor = q.color;
 				}
 				else if (elements[i].rateColor >= Random.value * 100f)
 				{

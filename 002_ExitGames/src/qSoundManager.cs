@@ -236,6 +236,8 @@ public class qSoundManager : MonoBehaviour {
 
     private SoundObjectClass GetEnableSoundObject(string soundName, bool isRemove)
     {
+        // A sound destroyed with its parent leaves the list.
+        soundObjectEnable.RemoveAll(s => s.go == null);
         for (int i = 0; i < soundObjectEnable.Count; i++)
         {
             if (soundObjectEnable[i].name == soundName)
@@ -251,6 +253,7 @@ public class qSoundManager : MonoBehaviour {
 
     private SoundObjectClass GetPauseSoundObject(string soundName, bool isRemove)
     {
+        soundObjectPause.RemoveAll(s => s.go == null);
         for (int i = 0; i < soundObjectPause.Count; i++)
         {
             if (soundObjectPause[i].name == soundName)

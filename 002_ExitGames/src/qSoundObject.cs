@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using DG.Tweening;
 
 public class qSoundObject : MonoBehaviour {
@@ -32,12 +33,20 @@ public class qSoundObject : MonoBehaviour {
 		soundVolume = volume;
 		if(fader > 0){
 			soundSource.volume = 0;
+			StartCoroutine(FadeIn(fader));
 		}else{
 			soundSource.volume = soundVolume;
 		}
         if (!soundSource.loop)
-            Invoke("OnStop", soundClip.length - soundSource.time);
+            Invoke("OnStop", (soundClip.length - soundSource.time) / soundSource.pitch);
 		soundSource.Play();
+	}
+	
+	private IEnumerator FadeIn(float fader){
+		while(soundSource.volume < soundVolume){
+			yield return null;
+			soundSource.volume = Mathf.Min(soundVolume, soundSource.volume + soundVolume * Time.deltaTime / fader);
+		}
 	}
 	
 	public void Pause(float fader){

@@ -85,11 +85,12 @@ public class qWeaponShooter : MonoBehaviour {
   }
 
   /// <summary>
-  /// Reskins the hands only when the team differs from teamHand, which starts as Blue and never
-  /// changes here, so Blue players keep the default skin.
+  /// Reskins the hands only when the team differs from teamHand, which starts as Blue, so Blue
+  /// players keep the default skin until they have been on another team.
   /// </summary>
   private void SetHandSkin() {
     if(teamHand != playerController.team) {
+      teamHand = playerController.team;
       string teamName = "Blue";
 
       if(playerController.team == PlayerController.TeamList.RedTeam)
