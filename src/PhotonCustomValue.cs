@@ -22,12 +22,12 @@ public class PhotonCustomValue
 		return GetInt(p, "Kills");
 	}
 
-	public static void SetKills1(PhotonPlayer p)
+	public static void AddKills(PhotonPlayer p)
 	{
 		Set(p, "Kills", GetKills(p) + 1);
 	}
 
-	public static void SetDeaths1(PhotonPlayer p)
+	public static void AddDeaths(PhotonPlayer p)
 	{
 		Set(p, "Deaths", GetInt(p, "Deaths") + 1);
 	}

@@ -26,7 +26,7 @@ public class PlayerPrefsSystem : MonoBehaviour
     /// Add money to player from local file
     /// </summary>
     /// <param name="money"></param>
-	public static void SetMoney1(int money)
+	public static void AddMoney(int money)
 	{
 		int currentMoney = ObscuredPrefs.GetInt("Money");
 
@@ -54,7 +54,7 @@ public class PlayerPrefsSystem : MonoBehaviour
     /// <summary>
     /// Add kills to player
     /// </summary>
-	public static void SetKills1()
+	public static void AddKills()
 	{
 		int currentKills = ObscuredPrefs.GetInt("Kills");
 
@@ -82,7 +82,7 @@ public class PlayerPrefsSystem : MonoBehaviour
     /// <summary>
     /// Add deaths to player
     /// </summary>
-	public static void SetDeaths1()
+	public static void AddDeaths()
 	{
 		int currentDeaths = ObscuredPrefs.GetInt("Deaths");
 

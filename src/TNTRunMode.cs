@@ -209,14 +209,14 @@ public class TNTRunMode : Photon.MonoBehaviour {
 		if(PhotonNetwork.player.ID == ID)
 		{
 			int money = PhotonNetwork.playerList.Length;
-			PlayerPrefsSystem.SetMoney1(money);
-			PhotonCustomValue.SetKills1(PhotonNetwork.player);
+			PlayerPrefsSystem.AddMoney(money);
+			PhotonCustomValue.AddKills(PhotonNetwork.player);
 			UIMenu.instance.AddHUDText("+"+ money);
 			if(PlayerPrefsSystem.GetSound())qSoundManager.Play("Win");
 		}
 		else
 		{
-			PlayerPrefsSystem.SetMoney1(1);
+			PlayerPrefsSystem.AddMoney(1);
 			UIMenu.instance.AddHUDText("+1");
 			if(PlayerPrefsSystem.GetSound())qSoundManager.Play("Lose");
 		}
@@ -235,7 +235,7 @@ public class TNTRunMode : Photon.MonoBehaviour {
 		else
 		{
 			roundScript.OnSendUIStatus(PhotonNetwork.playerName+" @",false,"dead");
-			PhotonCustomValue.SetDeaths1(PhotonNetwork.player);
+			PhotonCustomValue.AddDeaths(PhotonNetwork.player);
 			OnCreateSpectateCamera(pos);
 			if(PlayerPrefsSystem.GetSound())qSoundManager.Play("DeathPlayer");
 			qTimer.In(Random.value * 2f,()=>{

@@ -130,7 +130,7 @@ public class TeamDeathMatch : Photon.MonoBehaviour
         //HUD text sprite
         UIMenu.instance.AddHUDText("+" + money);
     	//Cash
-    	PlayerPrefsSystem.SetMoney1(money);
+    	PlayerPrefsSystem.AddMoney(money);
 
     	EventSystem.Dispatch("ActivePlayer", false);
         //Winners text show
@@ -174,7 +174,7 @@ public class TeamDeathMatch : Photon.MonoBehaviour
     	{
     		PhotonPlayer playerID = PhotonPlayer.Find(ID);
 
-    		PlayerPrefsSystem.SetDeaths1();
+    		PlayerPrefsSystem.AddDeaths();
     		
             AddScore(PhotonCustomValue.GetTeam(playerID));
 
@@ -194,7 +194,7 @@ public class TeamDeathMatch : Photon.MonoBehaviour
         }
 
     	scoreKills = 0;
-    	PhotonCustomValue.SetDeaths1(PhotonNetwork.player);
+    	PhotonCustomValue.AddDeaths(PhotonNetwork.player);
     	//Don't show HUD (ammo and height)
         UIMenu.instance.SetActiveHeightAndAmmo(false);
     	PlayerController.instance.SetActive(false);
@@ -223,9 +223,9 @@ public class TeamDeathMatch : Photon.MonoBehaviour
     [RPC]
     void PhotonSetKills()
     {
-    	PhotonCustomValue.SetKills1(PhotonNetwork.player);
+    	PhotonCustomValue.AddKills(PhotonNetwork.player);
     	GooglePlayServices.SetKills();
-    	PlayerPrefsSystem.SetKills1();
+    	PlayerPrefsSystem.AddKills();
         scoreKills++;
         UIMenu.instance.AddHUDText(scoreKills.ToString());
     }

@@ -62,9 +62,9 @@ public class LobbyTests : Play
 		Boot();
 		Assert.Equal(0.3f, PlayerPrefsSystem.GetSensitivity().x);
 		PlayerPrefsSystem.SetMoney(10);
-		PlayerPrefsSystem.SetMoney1(5);
-		PlayerPrefsSystem.SetKills1();
-		PlayerPrefsSystem.SetDeaths1();
+		PlayerPrefsSystem.AddMoney(5);
+		PlayerPrefsSystem.AddKills();
+		PlayerPrefsSystem.AddDeaths();
 		PlayerPrefsSystem.SetPlayerName("Neo");
 		PlayerPrefsSystem.SetSensitivity(new Vector2(0.5f, 0.7f));
 		PlayerPrefsSystem.SetSound(false);

@@ -43,7 +43,7 @@ public class RoundTests : Play
 	public void Job16_TeamDeathMatch_TheEndPaysWinOrLoseMoneyAndLoadsTheNextMap(bool blue, int money)
 	{
 		Spawn(blue);
-		PhotonCustomValue.SetKills1(PhotonNetwork.player);
+		PhotonCustomValue.AddKills(PhotonNetwork.player);
 		PhotonServer.Rpc(PhotonNetwork.player, RoundSystem.instance.photonView, "PhotonUpdateScore", 10, 3);
 		Engine.Frame();
 		Assert.True(Shows("Blue Win") && Shows("+" + money));
@@ -82,9 +82,9 @@ public class RoundTests : Play
 		PhotonPlayer me = PhotonNetwork.player;
 		Assert.Equal((PlayerController.TeamList.NoTeam, 0), (PhotonCustomValue.GetTeam(me), PhotonCustomValue.GetKills(me)));
 		PhotonCustomValue.SetTeam(me, PlayerController.TeamList.RedTeam);
-		PhotonCustomValue.SetKills1(me);
-		PhotonCustomValue.SetKills1(me);
-		PhotonCustomValue.SetDeaths1(me);
+		PhotonCustomValue.AddKills(me);
+		PhotonCustomValue.AddKills(me);
+		PhotonCustomValue.AddDeaths(me);
 		Assert.Equal((PlayerController.TeamList.RedTeam, 2), (PhotonCustomValue.GetTeam(me), PhotonCustomValue.GetKills(me)));
 		PhotonCustomValue.PlayerDataClear(me);
 		Assert.Empty(me.customProperties);
