@@ -7,7 +7,7 @@ public class TriggerEvent : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if (other.gameObject.layer == 30)
+		if (other.gameObject.layer == LayerSystem.player)
 			triggerEvent.Invoke();
 	}
 }

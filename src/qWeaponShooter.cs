@@ -40,7 +40,7 @@ public class qWeaponShooter : MonoBehaviour {
   private PlayerController.TeamList teamHand = PlayerController.TeamList.BlueTeam;
 
   /// <summary>
-  /// Spawns the models only when none are assigned, and puts every model on layer 29.
+  /// Spawns the models only when none are assigned, and puts every model on the weapon layer.
   /// </summary>
   private void Awake() {
     if (weaponModels == null) {
@@ -54,7 +54,7 @@ public class qWeaponShooter : MonoBehaviour {
 
       for (int i = 0; i < weaponModels.elements.Count; i++) {
         for(int x = 0 ; x < weaponModels.elements[i].models.Length; x++) {
-          weaponModels.elements[i].models[x].layer = 29;
+          weaponModels.elements[i].models[x].layer = LayerSystem.weapon;
         }
       }
     }
