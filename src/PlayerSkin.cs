@@ -31,16 +31,16 @@ public class PlayerSkin : MonoBehaviour {
 		float rY = playerController.photon.cameraPositionX;
 
 		if(playerController.photon.isMovePlayer){
-			float sin = Mathf.Cos(Time.time * animationSpeed);
+			float wave = Mathf.Cos(Time.time * animationSpeed);
 
-			float aPR = sin * angle;
+			float swingAngle = wave * angle;
 
 			if(state == AnimState.Default){
-				rightHand.localRotation = Quaternion.Lerp(rightHand.localRotation, Quaternion.Euler(Vector3.left * -aPR), Time.deltaTime * animationSpeed);
-				leftHand.localRotation = Quaternion.Lerp(leftHand.localRotation, Quaternion.Euler(Vector3.left * aPR), Time.deltaTime * animationSpeed);
+				rightHand.localRotation = Quaternion.Lerp(rightHand.localRotation, Quaternion.Euler(Vector3.left * -swingAngle), Time.deltaTime * animationSpeed);
+				leftHand.localRotation = Quaternion.Lerp(leftHand.localRotation, Quaternion.Euler(Vector3.left * swingAngle), Time.deltaTime * animationSpeed);
 			}else if(state == AnimState.Pistol){
 				rightHand.localRotation = Quaternion.Lerp(rightHand.localRotation, Quaternion.Euler(Vector3.left * (90f - rY)), Time.deltaTime * animationSpeed);
-				leftHand.localRotation = Quaternion.Lerp(leftHand.localRotation, Quaternion.Euler(Vector3.left * aPR), Time.deltaTime * animationSpeed);
+				leftHand.localRotation = Quaternion.Lerp(leftHand.localRotation, Quaternion.Euler(Vector3.left * swingAngle), Time.deltaTime * animationSpeed);
 			}else if(state == AnimState.MachineGun){
 				rightHand.localRotation = Quaternion.Lerp(rightHand.localRotation, Quaternion.Euler(new Vector3(-90f + rY, -15, 0)), Time.deltaTime * animationSpeed);
 				leftHand.localRotation = Quaternion.Lerp(leftHand.localRotation, Quaternion.Euler(new Vector3(-90f + rY, 25, 0)), Time.deltaTime * animationSpeed);
@@ -49,8 +49,8 @@ public class PlayerSkin : MonoBehaviour {
                 leftHand.localRotation = Quaternion.Lerp(leftHand.localRotation, Quaternion.Euler(new Vector3(-90f + rY, 0, 0)), Time.deltaTime * animationSpeed);
             }
 
-			leftLeg.localRotation = Quaternion.Lerp(leftLeg.localRotation, Quaternion.Euler(Vector3.left * aPR), Time.deltaTime * animationSpeed);
-			rightLeg.localRotation = Quaternion.Lerp(rightLeg.localRotation, Quaternion.Euler(Vector3.left * -aPR), Time.deltaTime * animationSpeed);
+			leftLeg.localRotation = Quaternion.Lerp(leftLeg.localRotation, Quaternion.Euler(Vector3.left * swingAngle), Time.deltaTime * animationSpeed);
+			rightLeg.localRotation = Quaternion.Lerp(rightLeg.localRotation, Quaternion.Euler(Vector3.left * -swingAngle), Time.deltaTime * animationSpeed);
 		}else{
             if (state == AnimState.Default) {
                 rightHand.localRotation = Quaternion.Lerp(rightHand.localRotation, Quaternion.identity, Time.deltaTime * animationSpeed);

@@ -89,15 +89,15 @@ public class WeaponGenerator : MonoBehaviour
 
     /// <summary>
     /// The first letter is upper case. After a vowel, a consonant follows with 80 percent chance,
-    /// and the reverse; the result has length line when line is at least 1.
+    /// and the reverse; the result has the given length when it is at least 1.
     /// </summary>
-    public static string NameGenerator(int line)
+    public static string NameGenerator(int length)
     {
         string a = string.Empty;
         string[] V = new string[6] { "a", "e", "i", "o", "u", "y" };
         string[] C = new string[20] { "b", "c", "d", "f", "g", "h", "j", "k", "l", "m", "n", "p", "q", "r", "s", "t", "v", "w", "x", "z" };
 		
-        bool lastVorC = false;
+        bool lastVowel = false;
 
         if (Random.value > 0.5F)
         {
@@ -106,14 +106,14 @@ public class WeaponGenerator : MonoBehaviour
         else
         {
             a = V[Random.Range(0, V.Length)];
-			lastVorC = true;
+			lastVowel = true;
         }
 
         a = a.ToUpper();
 
-        for (int i = 0; i < line - 1; i++)
+        for (int i = 0; i < length - 1; i++)
         {
-            if (lastVorC)
+            if (lastVowel)
             {
                 if (Random.value < 0.2f)
                 {
@@ -122,7 +122,7 @@ public class WeaponGenerator : MonoBehaviour
                 else
                 {
                     a = a + C[Random.Range(0, C.Length)];
-                    lastVorC = false;
+                    lastVowel = false;
                 }
             }
             else
@@ -134,7 +134,7 @@ public class WeaponGenerator : MonoBehaviour
                 else
                 {
                     a = a + V[Random.Range(0, V.Length)];
-                    lastVorC = true;
+                    lastVowel = true;
                 }
             }
         }

@@ -171,7 +171,7 @@ public class WeaponModelsSystem : MonoBehaviour
 			}
 
             pb_Object p = GetGenerateWeaponObject(q[i]);
-            p.transform.parent = GetParents(q[i].name);
+            p.transform.parent = GetParent(q[i].name);
             // Each built part sits at its element parent's origin.
             p.transform.localPosition = Vector3.zero;
             activeModels.Add(p.gameObject);
@@ -199,7 +199,7 @@ public class WeaponModelsSystem : MonoBehaviour
 		return null;
 	}
 
-	private Transform GetParents(string n)
+	private Transform GetParent(string n)
 	{
 		for (int i = 0; i < elements.Count; i++)
 		{

@@ -98,15 +98,15 @@ public class qCamera : MonoBehaviour {
     if (playerController.isGrounded) {
       float speedBob = playerController.controller.velocity.sqrMagnitude * bobSpeed;
       speedBob = Mathf.Min(speedBob * BobInputVelocityScale, BobMaxInputVelocity);
-      float cX2 = speedBob * (bobAmplitude.y * -0.0001f);
-      float cX = Mathf.Cos(Time.time * (bobRate.y * 10)) * cX2;
-      float cY2 = speedBob * (bobAmplitude.x * 0.0001f);
-      float cY = Mathf.Cos(Time.time * (bobRate.x * 10)) * cY2;
-      float cZ2 = speedBob * (bobAmplitude.z * 0.0001f);
-      float cZ = Mathf.Cos(Time.time * (bobRate.z * 10)) * cZ2;
-      AddForce(new Vector3(cY, cX, cZ));
+      float amplitudeY = speedBob * (bobAmplitude.y * -0.0001f);
+      float bobY = Mathf.Cos(Time.time * (bobRate.y * 10)) * amplitudeY;
+      float amplitudeX = speedBob * (bobAmplitude.x * 0.0001f);
+      float bobX = Mathf.Cos(Time.time * (bobRate.x * 10)) * amplitudeX;
+      float amplitudeZ = speedBob * (bobAmplitude.z * 0.0001f);
+      float bobZ = Mathf.Cos(Time.time * (bobRate.z * 10)) * amplitudeZ;
+      AddForce(new Vector3(bobX, bobY, bobZ));
 
-      DetectBobStep(speedBob, cX);
+      DetectBobStep(speedBob, bobY);
     }
   }
 

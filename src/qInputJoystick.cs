@@ -176,16 +176,16 @@ public class qInputJoystick : MonoBehaviour
 	}
 	#endregion
 	#region Clamp
-	Vector3 Clamp(Vector3 p, Vector3 y)
+	Vector3 Clamp(Vector3 center, Vector3 point)
 	{
-		if(Vector3.Distance(p, y) > MaxDistance)
+		if(Vector3.Distance(center, point) > MaxDistance)
 		{
-			Vector3 a = y - p;
+			Vector3 a = point - center;
 			a.Normalize();
-			return (a * MaxDistance) + p;
+			return (a * MaxDistance) + center;
 		}
 		
-		return y;
+		return point;
 	}
 	#endregion
 }

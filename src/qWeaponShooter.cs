@@ -227,10 +227,10 @@ public class qWeaponShooter : MonoBehaviour {
         maxAmmo -= (data.startAmmo - data.ammo);
         data.ammo = data.startAmmo;
       } else {
-        int tam = data.ammo;
+        int ammoBefore = data.ammo;
         data.ammo += maxAmmo;
         data.ammo = Mathf.Min(data.startAmmo, data.ammo);
-        maxAmmo -= (data.startAmmo - tam);
+        maxAmmo -= (data.startAmmo - ammoBefore);
         maxAmmo = Mathf.Max(0, maxAmmo);
       }
 
