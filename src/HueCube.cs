@@ -11,7 +11,7 @@ public class HueCube : MonoBehaviour {
 		Color[] colorWheel = new Color[count];
 		for(int i = 0; i < count; i++)
 		{
-			colorWheel[i] = HSVtoRGB( ((float) i / (float) count) * 360f, 1f, 1f);
+			colorWheel[i] = HSVtoRGB( ((float) i / count) * 360f, 1f, 1f);
 		}
 		print("1");
 		Color[] cols = pb.colors;

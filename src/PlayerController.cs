@@ -187,7 +187,7 @@ public class PlayerController : Photon.MonoBehaviour {
 			height -= d;
 			if(photonView.isMine)
 				UIMenu.instance.UpdateHeight(height);
-		 	playerCamera.AddForceRotation((float)Random.Range(-15, 15));
+		 	playerCamera.AddForceRotation(Random.Range(-15, 15));
 			if(height <= 0){
 				isDead = true;
 				RoundSystem.instance.DeadPlayer(playerTransform.position, id);

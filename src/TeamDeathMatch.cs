@@ -95,15 +95,15 @@ public class TeamDeathMatch : Photon.MonoBehaviour
     	blueTeamScore = blue;
     	redTeamScore = red;
 
-    	UIMenu.instance.SetPlayersScore((int)blueTeamScore, (int)redTeamScore, (int)maxTeamScore);
+    	UIMenu.instance.SetPlayersScore(blueTeamScore, redTeamScore, maxTeamScore);
 
         //If game over
     	if (PhotonNetwork.isMasterClient && !isFinish)
     	{
-    		if ((int)blueTeamScore >= (int)maxTeamScore)
+    		if (blueTeamScore >= maxTeamScore)
     			photonView.RPC("PhotonFinishTeamDeathmatch", PhotonTargets.All, (int)PlayerController.TeamList.BlueTeam);
     		else 
-    		if ((int)redTeamScore >= (int)maxTeamScore)
+    		if (redTeamScore >= maxTeamScore)
     			photonView.RPC("PhotonFinishTeamDeathmatch", PhotonTargets.All, (int)PlayerController.TeamList.RedTeam);
     	}
     }

@@ -50,7 +50,7 @@ public class WeaponGenerator : MonoBehaviour
 	
 	private static List<WeaponData.WDataElement> ElementsGenerator(WeaponData.WDataGenerator dataGenerator)
 	{
-		int colors = (int)dataGenerator.colors;
+		int colors = dataGenerator.colors;
 		int colorZero = 0;
 
         List<WeaponData.WDataElement> elements = new List<WeaponData.WDataElement>();
@@ -299,8 +299,7 @@ public class WeaponGenerator : MonoBehaviour
 		string[] s = w.Substring(1, w.Length - 2).Split(','); 
 		float x = float.Parse(s[0], CultureInfo.InvariantCulture);
 		float y = float.Parse(s[1], CultureInfo.InvariantCulture);
-		Vector2 v = new Vector2(x, y);
-		return v;
+		return new Vector2(x, y);
 	}
 	
 	/// <summary>

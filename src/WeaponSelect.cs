@@ -179,7 +179,7 @@ public class WeaponSelect : Photon.MonoBehaviour
 		{
 			for(int i = 0, c = weaponSlots.Count; i < c; i++)
 			{
-				photonView.RPC("PhotonLoadWeapons", player, WeaponData.ToZip(weaponSlots[i]).ToString());
+				photonView.RPC("PhotonLoadWeapons", player, WeaponData.ToZip(weaponSlots[i]));
 			}
 			
 			qTimer.In(0.5f, delegate()

@@ -115,7 +115,7 @@ public class qCamera : MonoBehaviour {
   /// assigned or this throws while walking on the ground.
   /// </summary>
   void DetectBobStep (float speed, float upBob) {
-    bool isElevating = m_LastUpBob < upBob ? true : false;
+    bool isElevating = m_LastUpBob < upBob;
     m_LastUpBob = upBob;
     if (isElevating && !m_BobWasElevating)
       BobStepCallback();

@@ -122,9 +122,7 @@ public class qInputRotation : MonoBehaviour
 		float width = Screen.width * w.width / 100f;
 		float height = Screen.height * w.height / 100f;
 		
-		Rect r = new Rect(x, y, width, height);
-		
-		return r;
+		return new Rect(x, y, width, height);
 	}
 
 	[Serializable]
