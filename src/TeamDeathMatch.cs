@@ -172,14 +172,14 @@ public class TeamDeathMatch : Photon.MonoBehaviour
         //Killed by another player
     	if (ID != -1)
     	{
-    		PhotonPlayer playerID = PhotonPlayer.Find(ID);
+    		PhotonPlayer killer = PhotonPlayer.Find(ID);
 
     		PlayerPrefsSystem.AddDeaths();
     		
-            AddScore(PhotonCustomValue.GetTeam(playerID));
+            AddScore(PhotonCustomValue.GetTeam(killer));
 
-    		roundScript.OnSendUIStatus(playerID.name + " @ " + PhotonNetwork.playerName, false, "kill");
-    		SetKills(playerID);
+    		roundScript.OnSendUIStatus(killer.name + " @ " + PhotonNetwork.playerName, false, "kill");
+    		SetKills(killer);
     	}
     	else
     		roundScript.OnSendUIStatus(PhotonNetwork.playerName + " @", false, Localization.Get("dead"));
